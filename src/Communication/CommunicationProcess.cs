@@ -1,0 +1,247 @@
+using Norremex.GH57.Struct;
+using System;
+
+namespace Norremex.Communication
+{
+    /// <summary>
+    /// Wraps one Communicator and turns each command's reply bytes into a typed result. A null
+    /// reply always means the device gave no answer.
+    /// </summary>
+    internal class CommunicationProcess
+    {
+        public CommunicationProcess.DelegateDefine DelegateObj;
+        private Communicator comm;
+
+        public CommunicationProcess(Communicator comm)
+        {
+            this.comm = comm;
+        }
+
+        public CommunicationProcess(Communicator comm, CommunicationProcess.DelegateDefine DelegateObj)
+        {
+            this.comm = comm;
+            this.DelegateObj = DelegateObj;
+        }
+
+        public BootState AskBootState()
+        {
+            // The reply must be exactly one byte. Any other reply maps to BootState.NULL;
+            // otherwise the byte is cast straight to the enum.
+            byte[] buffer = this.comm.CMD(Command.Bootload_State);
+            if (buffer == null || buffer.Length != 1)
+                return BootState.NULL;
+            return (BootState)buffer[0];
+        }
+
+        public bool AskVersion()
+        {
+            byte[] buffer = this.comm.CMD(Command.Version);
+            if (buffer == null || buffer.Length != 4)
+                return false;
+            // The four reply bytes form three version parts. Bytes 3 and 2 become the first two
+            // parts, and bytes 0-1 are read as one 16-bit value in BitConverter byte order. On a
+            // little-endian PC the bytes {0x05,0x00,0x02,0x01} give {1,2,5}.
+            Global.Informations.FwVersion = new int[3]
+            {
+                (int) buffer[3],
+                (int) buffer[2],
+                (int) BitConverter.ToInt16(buffer, 0)
+            };
+            return true;
+        }
+
+        /// <summary>
+        /// This sends the same Version command as AskVersion but keeps only byte 3. A return of 0
+        /// stands for no valid reply.
+        /// </summary>
+        public int AskKeyVersion()
+        {
+            byte[] buffer = this.comm.CMD(Command.Version);
+            if (buffer == null || buffer.Length != 4)
+                return 0;
+            return (int)buffer[3];
+        }
+
+        /// <summary>
+        /// Returns null for a missing or malformed reply, false when the device answers anything
+        /// but 1, and true on 1. On true the connection is closed here, so it must be reopened
+        /// before the next command.
+        /// </summary>
+        public bool? SendReset(BootState bootState)
+        {
+            byte[] writeBuffer = new byte[1] { (byte)bootState };
+            byte[] buffer = this.comm.CMD(Command.Reset, writeBuffer);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+            {
+                this.comm.Close();
+                return new bool?(true);
+            }
+            Log.ToConsole(LogMsgType.Error, "Failed for Reset To " + (object)bootState + "; at Norremex.CommunicationProcess.SendReset");
+            return new bool?(false);
+        }
+
+        public bool AskBLVersion()
+        {
+            byte[] buffer = this.comm.CMD(Command.Bootloader_Version);
+            if (buffer == null || buffer.Length != 4)
+                return false;
+            Global.Informations.BLVersion = new int[3]
+            {
+                (int) buffer[3],
+                (int) buffer[2],
+                (int) BitConverter.ToInt16(buffer, 0)
+            };
+            return true;
+        }
+
+        public bool CheckUpdateKey(byte version, byte[] key)
+        {
+            // The payload is the version byte followed by the key, giving key.Length + 1 bytes.
+            byte[] sourceArray = new byte[key.Length + 1];
+            sourceArray[0] = version;
+            Array.Copy((Array)key, 0, (Array)sourceArray, 1, key.Length);
+            byte[] buffer = this.comm.CMD(Command.CheckUpdateKey, sourceArray);
+            if (buffer == null)
+                return false;
+            // A wrong reply length is only logged. Byte 0 is still read, so an empty reply makes
+            // the read throw.
+            if (buffer.Length != 1)
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
+            // Here a reply of 0 means success, unlike the other commands, which expect 1.
+            if ((int)buffer[0] == 0)
+                return true;
+            Log.ToConsole(LogMsgType.Error, "Failed to set Binary Size; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
+            return false;
+        }
+
+        public bool SetBinarySize(int size)
+        {
+            // The size goes out as 4 bytes in BitConverter byte order.
+            byte[] buffer = this.comm.CMD(Command.Load_Binary_Size, BitConverter.GetBytes(size));
+            if (buffer == null)
+                return false;
+            if (buffer.Length != 1)
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+            if ((int)buffer[0] == 1)
+                return true;
+            Log.ToConsole(LogMsgType.Error, "Failed to set Binary Size; at Norremex.GH57.CommunicationProcess.SetBinarySize");
+            return false;
+        }
+
+        public short AskPacketSize()
+        {
+            byte[] buffer = this.comm.CMD(Command.Packet_Size);
+            // Returns -1 when there is no reply. A length mismatch is only logged, and ToInt16
+            // still needs at least two bytes.
+            if (buffer == null)
+                return -1;
+            if (buffer.Length != 2)
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+            return BitConverter.ToInt16(buffer, 0);
+        }
+
+        public bool SendBinary(byte[] tdata, int offset, int count)
+        {
+            // Sends count bytes of tdata starting at offset. Unlike the other methods, a reply of
+            // the wrong length counts as failure here.
+            byte[] buffer = this.comm.CMD(Command.Load_Binary_Packet, tdata, offset, count);
+            if (buffer == null)
+                return false;
+            if (buffer.Length != 1)
+            {
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.SendBinary");
+                return false;
+            }
+            if ((int)buffer[0] == 1)
+                return true;
+            Log.ToConsole(LogMsgType.Error, "Failed to send firmware birary data; at Norremex.GH57.CommunicationProcess.SendBinary");
+            return false;
+        }
+
+        public bool SendUISource(byte UISource)
+        {
+            byte[] writeBuffer = new byte[1] { UISource };
+            byte[] buffer = this.comm.CMD(Command.UISource, writeBuffer);
+            if (buffer == null || buffer.Length != 1)
+                return false;
+            // Only a reply of 1 gives true.
+            switch (buffer[0])
+            {
+                case 0:
+                    return false;
+                case 1:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// The password is sent as its 4 BitConverter bytes. The result is three-valued, as in
+        /// SendReset.
+        /// </summary>
+        public bool? SetPassword(int password)
+        {
+            byte[] writeBuffer = BitConverter.GetBytes(password);
+            byte[] buffer = this.comm.CMD(Command.SetPassword, writeBuffer);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+                return new bool?(true);
+            Log.ToConsole(LogMsgType.Error, "Failed To SetPassword; at Norremex.CommunicationProcess.SetPassword");
+            return new bool?(false);
+        }
+
+        /// <summary>
+        /// The bytes are sent exactly as given. Null again means no or malformed reply.
+        /// </summary>
+        public bool? SetPassword(byte[] password)
+        {
+            byte[] buffer = this.comm.CMD(Command.SetPassword, password);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+                return new bool?(true);
+            Log.ToConsole(LogMsgType.Error, "Failed To SetPassword : " + (object)password + "; at Norremex.CommunicationProcess.SetPassword");
+            return new bool?(false);
+        }
+
+        public bool? CheckPassword(int password)
+        {
+            byte[] writeBuffer = BitConverter.GetBytes(password);
+            byte[] buffer = this.comm.CMD(Command.CheckPassword, writeBuffer);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+                return new bool?(true);
+            Log.ToConsole(LogMsgType.Error, "Failed To CheckPassword; at Norremex.CommunicationProcess.CheckPassword");
+            return new bool?(false);
+        }
+
+        public bool? sendBinding()
+        {
+            byte[] buffer = this.comm.CMD(Command.sendBinding);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+                return new bool?(true);
+            Log.ToConsole(LogMsgType.Error, "Failed To sendBinding ; at Norremex.CommunicationProcess.sendBinding");
+            return new bool?(false);
+        }
+
+        public bool? sendCustomFailSafe()
+        {
+            byte[] buffer = this.comm.CMD(Command.CustomFailSafe);
+            if (buffer == null || buffer.Length != 1)
+                return new bool?();
+            if ((int)buffer[0] == 1)
+                return new bool?(true);
+            Log.ToConsole(LogMsgType.Error, "Failed To sendCustomFailSafe ; at Norremex.CommunicationProcess.sendCustomFailSafe");
+            return new bool?(false);
+        }
+
+        public delegate void DelegateDefine();
+    }
+}
