@@ -1,9 +1,5 @@
-using System.Windows;
-using System.Windows.Controls;    
-using System.Windows.Interop;
 
 using Norremex.GH57.Struct;
-using System.Windows.Media.Animation;
 
 using Norremex.Communication;
 using Norremex;

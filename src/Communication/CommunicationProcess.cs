@@ -27,7 +27,7 @@ namespace Norremex.Communication
         {
             // The reply must be exactly one byte. Any other reply maps to BootState.NULL;
             // otherwise the byte is cast straight to the enum.
-            byte[] buffer = this.comm.CMD(Command.Bootload_State);
+            byte[] buffer = this.comm.CMD(Command.AskBootState);
             if (buffer == null || buffer.Length != 1)
                 return BootState.NULL;
             return (BootState)buffer[0];
@@ -35,7 +35,7 @@ namespace Norremex.Communication
 
         public bool AskVersion()
         {
-            byte[] buffer = this.comm.CMD(Command.Version);
+            byte[] buffer = this.comm.CMD(Command.AskAppVersion);
             if (buffer == null || buffer.Length != 4)
                 return false;
             // The four reply bytes form three version parts. Bytes 3 and 2 become the first two
@@ -56,7 +56,7 @@ namespace Norremex.Communication
         /// </summary>
         public int AskKeyVersion()
         {
-            byte[] buffer = this.comm.CMD(Command.Version);
+            byte[] buffer = this.comm.CMD(Command.AskAppVersion);
             if (buffer == null || buffer.Length != 4)
                 return 0;
             return (int)buffer[3];
@@ -70,7 +70,7 @@ namespace Norremex.Communication
         public bool? SendReset(BootState bootState)
         {
             byte[] writeBuffer = new byte[1] { (byte)bootState };
-            byte[] buffer = this.comm.CMD(Command.Reset, writeBuffer);
+            byte[] buffer = this.comm.CMD(Command.SendReset, writeBuffer);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
             if ((int)buffer[0] == 1)
@@ -84,7 +84,7 @@ namespace Norremex.Communication
 
         public bool AskBLVersion()
         {
-            byte[] buffer = this.comm.CMD(Command.Bootloader_Version);
+            byte[] buffer = this.comm.CMD(Command.AskBLVersion);
             if (buffer == null || buffer.Length != 4)
                 return false;
             Global.Informations.BLVersion = new int[3]
@@ -119,7 +119,7 @@ namespace Norremex.Communication
         public bool SetBinarySize(int size)
         {
             // The size goes out as 4 bytes in BitConverter byte order.
-            byte[] buffer = this.comm.CMD(Command.Load_Binary_Size, BitConverter.GetBytes(size));
+            byte[] buffer = this.comm.CMD(Command.SetBirarySize, BitConverter.GetBytes(size));
             if (buffer == null)
                 return false;
             if (buffer.Length != 1)
@@ -132,7 +132,7 @@ namespace Norremex.Communication
 
         public short AskPacketSize()
         {
-            byte[] buffer = this.comm.CMD(Command.Packet_Size);
+            byte[] buffer = this.comm.CMD(Command.AskPacketSize);
             // Returns -1 when there is no reply. A length mismatch is only logged, and ToInt16
             // still needs at least two bytes.
             if (buffer == null)
@@ -146,7 +146,7 @@ namespace Norremex.Communication
         {
             // Sends count bytes of tdata starting at offset. Unlike the other methods, a reply of
             // the wrong length counts as failure here.
-            byte[] buffer = this.comm.CMD(Command.Load_Binary_Packet, tdata, offset, count);
+            byte[] buffer = this.comm.CMD(Command.SendBirary, tdata, offset, count);
             if (buffer == null)
                 return false;
             if (buffer.Length != 1)
@@ -163,7 +163,7 @@ namespace Norremex.Communication
         public bool SendUISource(byte UISource)
         {
             byte[] writeBuffer = new byte[1] { UISource };
-            byte[] buffer = this.comm.CMD(Command.UISource, writeBuffer);
+            byte[] buffer = this.comm.CMD(Command.SendUISource, writeBuffer);
             if (buffer == null || buffer.Length != 1)
                 return false;
             // Only a reply of 1 gives true.
@@ -222,7 +222,7 @@ namespace Norremex.Communication
 
         public bool? sendBinding()
         {
-            byte[] buffer = this.comm.CMD(Command.sendBinding);
+            byte[] buffer = this.comm.CMD(Command.SendBinding);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
             if ((int)buffer[0] == 1)
@@ -233,7 +233,7 @@ namespace Norremex.Communication
 
         public bool? sendCustomFailSafe()
         {
-            byte[] buffer = this.comm.CMD(Command.CustomFailSafe);
+            byte[] buffer = this.comm.CMD(Command.SendCustomFailSafe);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
             if ((int)buffer[0] == 1)

@@ -40,6 +40,12 @@ namespace Norremex.Communication
         SendBinding =           0x23,
 
         SendCustomFailSafe =    0x25,
+
+        AskRadio =              0x52,
+        AskSetupDatas =         0x53,
+        AskParamDatas =         0x50,
+        UpdateSetupDatas =      0x41,
+        UpdateParamDatas =      0x42,
     }
 
     /// <summary>

@@ -1,7 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;    
-using System.Windows.Interop;
-using System.Windows.Media.Animation;
 
 using System.IO.Ports; 
 

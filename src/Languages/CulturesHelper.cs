@@ -1,0 +1,6 @@
+namespace Norremex.Languages
+{
+    public class CulturesHelper
+    {
+    }
+}
