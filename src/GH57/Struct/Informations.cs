@@ -9,7 +9,7 @@ namespace Norremex.GH57.Struct
     /// </summary>
     public class Informations : INotifyPropertyChanged
     {
-        private string[] usbID = new string[2] { "USB\\\\VID_2A74&PID_4798", "VID&00022A74_PID&4798" };
+        private string[] usbID = new string[2] { "USB\\VID_2A74&PID_4798", "VID&00022A74_PID&4798" };
         private byte deviceID = 152;
         private int[] _SwVersion = new int[3] { 1, 1, 4 };
         private int[] _FwVersion = new int[3];
