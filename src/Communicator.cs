@@ -1,4 +1,3 @@
-
 using Norremex.GH57.Struct;
 
 using Norremex.Communication;

@@ -1,4 +1,3 @@
-
 using System.IO.Ports; 
 
 using Norremex.GH57.Struct;
