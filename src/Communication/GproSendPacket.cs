@@ -10,16 +10,12 @@ namespace Norremex.Communication
     {
         private static readonly byte[] header = { 0x48, 0x54, 0x50 };
 
-        private readonly Command command;
         private readonly byte[] packet;
 
-        public Command Command { get { return command; } }
         public byte[] Packet { get { return packet; } }
 
         public GproSendPacket(Command command, byte[] tData, int offset, int count)
         {
-            this.command = command;
-
             packet = new byte[count + 6];
             Array.Copy(header, 0, packet, 0, header.Length);
             packet[3] = (byte)command;

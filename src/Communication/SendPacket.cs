@@ -9,16 +9,12 @@ namespace Norremex.Communication
     /// </summary>
     class SendPacket
     {
-        private readonly Command command;
         private readonly byte[] packet;
 
-        public Command Command { get { return command; } }
         public byte[] Packet { get { return packet; } }
 
         public SendPacket(Command command, byte[] tData, int offset, int count)
         {
-            this.command = command;
-
             packet = new byte[count + 6];
             packet[0] = Communicator.Header;
             packet[2] = Communicator.DeviceID;
