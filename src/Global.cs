@@ -32,7 +32,9 @@ namespace Norremex
 
         private static byte[] Decode(byte[] EncryptedData)
         {
+            if (EncryptedData.Length < 4) return null;
             int DataLen = BitConverter.ToInt32(EncryptedData, 0);
+            if (DataLen < 0 || DataLen > EncryptedData.Length - 4) return null;
             byte[] Data = new byte[DataLen];
             Array.Copy(EncryptedData, 4, Data, 0, DataLen);
             byte[] Sign = new byte[EncryptedData.Length - DataLen - 4];

@@ -46,7 +46,7 @@ namespace Norremex
                 Console.Write("\r\n" + msg);
             else
                 Console.Write(msg);
-            Console.ForegroundColor = ConsoleColor.Black;
+            Console.ResetColor();
         }
 
         public static void ToScreen(LogMsgType msgtype, string msg)

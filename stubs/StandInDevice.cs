@@ -3,7 +3,8 @@
 // answers each from its own state, in ReturnPacket's layout, or in GproReturnPacket's for a
 // command that came in the 0x48 0x54 0x50 framing. It serves the commands that
 // CommunicationProcess and Communicator.Gpro_CMD send; any other command gets no answer.
-// Unplug closes the master side, so the slave path disappears.
+// GarbledReplies spoils the header of that many next replies. Unplug closes the master side,
+// so the slave path disappears.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -52,6 +53,7 @@ namespace Norremex.Stubs
         public int[] FwVersion = { 2, 3, 517 };
         public int[] BLVersion = { 1, 4, 9 };
         public short PacketSize = 64;
+        public int GarbledReplies;
         public readonly ushort[] Radios = new ushort[12];
         public readonly float[] SetupDatas = new float[62];
         public readonly float[] ParamDatas = new float[62];
@@ -138,6 +140,11 @@ namespace Norremex.Stubs
 
         private void Write(byte[] packet)
         {
+            if (GarbledReplies > 0)
+            {
+                GarbledReplies--;
+                packet[0] ^= 0xFF;
+            }
             int done = 0;
             while (done < packet.Length)
             {

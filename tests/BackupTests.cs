@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,6 +33,10 @@ namespace Norremex.Tests
 
             byte[] setup = Global.BackupDatas(DataType.SetupData);
             Assert.Equal(FileRecoveryState.DataTypeFailed, Global.RecoverDatas(DataType.ParamData, setup));
+
+            Array.Resize(ref setup, setup.Length - 30);
+            Assert.Equal(FileRecoveryState.FileFormatFailed, Global.RecoverDatas(DataType.SetupData, setup));
+            Assert.Equal(FileRecoveryState.FileFormatFailed, Global.RecoverDatas(DataType.SetupData, new byte[2]));
         }
     }
 }

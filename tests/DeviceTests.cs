@@ -104,6 +104,14 @@ namespace Norremex.Tests
         }
 
         [Fact]
+        public void GarbledReplyIsDroppedBeforeTheRetry()
+        {
+            device.GarbledReplies = 1;
+            Assert.Equal(24, comm.Gpro_CMD(Command.AskRadio).Length);
+            Assert.Equal(0, failures);
+        }
+
+        [Fact]
         public void UnansweredCommandGivesNullAndCallsTheFailureDelegate()
         {
             Assert.Null(comm.CMD(Command.SetDefault));

@@ -49,5 +49,13 @@ namespace Norremex.Tests
             Assert.Equal(60f, info.GetParamDataProperty(Param.Swash_Style).Value);
             Assert.Equal(1f, info.GetParamDataProperty(Param.Heli_Size).Value);
         }
+
+        [Fact]
+        public void RadioPropertyEqualsSettingOfSameValue()
+        {
+            RadioProperty radio = new RadioProperty(324, 1724, 1024, 7, 1024);
+            Assert.True(radio.Equals(new Property(0, 0, 0f, 2000f, 1024f, 1f, 0f)));
+            Assert.False(radio.Equals(new Property(0, 0, 0f, 2000f, 1025f, 1f, 0f)));
+        }
     }
 }

@@ -105,10 +105,11 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.CheckUpdateKey, sourceArray);
             if (buffer == null)
                 return false;
-            // A wrong reply length is only logged. Byte 0 is still read, so an empty reply makes
-            // the read throw.
+            // A wrong reply length is only logged; an empty reply is a failure.
             if (buffer.Length != 1)
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
+            if (buffer.Length == 0)
+                return false;
             // Here a reply of 0 means success, unlike the other commands, which expect 1.
             if ((int)buffer[0] == 0)
                 return true;
@@ -124,6 +125,8 @@ namespace Norremex.Communication
                 return false;
             if (buffer.Length != 1)
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+            if (buffer.Length == 0)
+                return false;
             if ((int)buffer[0] == 1)
                 return true;
             Log.ToConsole(LogMsgType.Error, "Failed to set Binary Size; at Norremex.GH57.CommunicationProcess.SetBinarySize");
@@ -133,12 +136,14 @@ namespace Norremex.Communication
         public short AskPacketSize()
         {
             byte[] buffer = this.comm.CMD(Command.AskPacketSize);
-            // Returns -1 when there is no reply. A length mismatch is only logged, and ToInt16
-            // still needs at least two bytes.
+            // Returns -1 when there is no reply or fewer than two bytes. A longer reply is only
+            // logged.
             if (buffer == null)
                 return -1;
             if (buffer.Length != 2)
                 Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+            if (buffer.Length < 2)
+                return -1;
             return BitConverter.ToInt16(buffer, 0);
         }
 

@@ -263,9 +263,9 @@ namespace Norremex.Communication
 
         /// <summary>
         /// Up to 3 attempts. IOException and InvalidOperationException mean the port is gone:
-        /// notify and return null at once. Format errors, timeouts and any other exception try
-        /// again without clearing buffers. Null always means failure, and commDelegateObj has then
-        /// already been called.
+        /// notify and return null at once. Format errors and timeouts clear the buffers and try
+        /// again; any other exception tries again without clearing them. Null always means
+        /// failure, and commDelegateObj has then already been called.
         /// </summary>
         public byte[] Gpro_CMD(Command command, byte[] tData, int offset, int count)
         {
@@ -319,11 +319,13 @@ namespace Norremex.Communication
                 catch (PacketFormatException ex)
                 {
                     Log.ToConsole(LogMsgType.Error, "傳送詢問: " + command + " 時，返回PacketFormatException: " + ex.Message);
+                    DiscardBuffer();
                     continue;
                 }
                 catch (TimeoutException ex)
                 {
                     Log.ToConsole(LogMsgType.Error, "傳送詢問: " + command + " 時，返回TimeoutException: " + ex.Message);
+                    DiscardBuffer();
                     continue;
                 }
                 catch (Exception ex)

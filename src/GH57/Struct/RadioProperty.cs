@@ -97,7 +97,7 @@ namespace Norremex.GH57.Struct
         {
             if (p == null)
                 return false;
-            return this.Value.Equals(p.Value);
+            return ((float)this.Value).Equals(p.Value);
         }
     }
 }
