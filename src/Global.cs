@@ -30,15 +30,15 @@ namespace Norremex
             return ReturnData;
         }
 
-        private static byte[] Decode(byte[] EncryptedData)
+        private static byte[] Decode(byte[] SignedData)
         {
-            if (EncryptedData.Length < 4) return null;
-            int DataLen = BitConverter.ToInt32(EncryptedData, 0);
-            if (DataLen < 0 || DataLen > EncryptedData.Length - 4) return null;
+            if (SignedData.Length < 4) return null;
+            int DataLen = BitConverter.ToInt32(SignedData, 0);
+            if (DataLen < 0 || DataLen > SignedData.Length - 4) return null;
             byte[] Data = new byte[DataLen];
-            Array.Copy(EncryptedData, 4, Data, 0, DataLen);
-            byte[] Sign = new byte[EncryptedData.Length - DataLen - 4];
-            Array.Copy(EncryptedData, Data.Length + 4, Sign, 0, Sign.Length);
+            Array.Copy(SignedData, 4, Data, 0, DataLen);
+            byte[] Sign = new byte[SignedData.Length - DataLen - 4];
+            Array.Copy(SignedData, Data.Length + 4, Sign, 0, Sign.Length);
 
             byte[] tempArray = new byte[Data.Length + 1];
             Array.Copy(Data, 0, tempArray, 0, Data.Length);
@@ -73,9 +73,9 @@ namespace Norremex
             return Global.Encode(tempData);
         }
 
-        public static FileRecoveryState RecoverDatas(DataType dataType, byte[] EncryptedData)
+        public static FileRecoveryState RecoverDatas(DataType dataType, byte[] SignedData)
         {
-            byte[] decodeData = Decode(EncryptedData);
+            byte[] decodeData = Decode(SignedData);
             if (decodeData == null)
                 return FileRecoveryState.FileFormatFailed;
             if (decodeData[0] != Informations.DeviceID)

@@ -99,10 +99,10 @@ namespace Norremex.Communication
         public bool CheckUpdateKey(byte version, byte[] key)
         {
             // The payload is the version byte followed by the key, giving key.Length + 1 bytes.
-            byte[] sourceArray = new byte[key.Length + 1];
-            sourceArray[0] = version;
-            Array.Copy((Array)key, 0, (Array)sourceArray, 1, key.Length);
-            byte[] buffer = this.comm.CMD(Command.CheckUpdateKey, sourceArray);
+            byte[] payload = new byte[key.Length + 1];
+            payload[0] = version;
+            Array.Copy((Array)key, 0, (Array)payload, 1, key.Length);
+            byte[] buffer = this.comm.CMD(Command.CheckUpdateKey, payload);
             if (buffer == null)
                 return false;
             // A wrong reply length is only logged; an empty reply is a failure.

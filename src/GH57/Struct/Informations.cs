@@ -250,15 +250,15 @@ namespace Norremex.GH57.Struct
         /// </summary>
         public float[] GetAllParamDataValue()
         {
-            float[] numArray = new float[this.ParamLength];
+            float[] values = new float[this.ParamLength];
             for (int index = 0; index < this.ParamLength; ++index)
             {
                 if (this.paramData[index] == null)
-                    numArray[index] = 0.0f;
+                    values[index] = 0.0f;
                 else
-                    numArray[index] = this.paramData[index].Value;
+                    values[index] = this.paramData[index].Value;
             }
-            return numArray;
+            return values;
         }
 
         public bool SetAllParamDataValue(float[] values)
@@ -294,15 +294,15 @@ namespace Norremex.GH57.Struct
 
         public float[] GetAllSetupDataValue()
         {
-            float[] numArray = new float[this.SetupLength];
+            float[] values = new float[this.SetupLength];
             for (int index = 0; index < this.SetupLength; ++index)
             {
                 if (this.setupData[index] == null)
-                    numArray[index] = 0.0f;
+                    values[index] = 0.0f;
                 else
-                    numArray[index] = this.setupData[index].Value;
+                    values[index] = this.setupData[index].Value;
             }
-            return numArray;
+            return values;
         }
 
         public bool SetAllSetupDataValue(float[] values)
