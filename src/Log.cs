@@ -66,11 +66,11 @@ namespace Norremex
         {
             if (string.IsNullOrEmpty(Log.FilePath))
                 Log.FilePath = Directory.GetCurrentDirectory();
-            string path = Log.FilePath + string.Format("\\{0:yyyy}\\{0:MM}\\{0:yyyy-MM-dd}.txt", (object)DateTime.Now);
+            string path = Log.FilePath + string.Format("\\{0:yyyy}\\{0:MM}\\{0:yyyy-MM-dd}.txt", DateTime.Now);
             FileInfo fileInfo = new FileInfo(path);
             if (!fileInfo.Directory.Exists)
                 fileInfo.Directory.Create();
-            File.AppendAllText(path, string.Format("{0:yyyy/MM/dd HH:mm:ss} {1}", (object)DateTime.Now, (object)message) + Environment.NewLine, Encoding.Unicode);
+            File.AppendAllText(path, string.Format("{0:yyyy/MM/dd HH:mm:ss} {1}", DateTime.Now, message) + Environment.NewLine, Encoding.Unicode);
         }
     }
 }

@@ -43,9 +43,9 @@ namespace Norremex.Communication
             // little-endian PC the bytes {0x05,0x00,0x02,0x01} give {1,2,5}.
             Global.Informations.FwVersion = new int[3]
             {
-                (int) buffer[3],
-                (int) buffer[2],
-                (int) BitConverter.ToInt16(buffer, 0)
+                buffer[3],
+                buffer[2],
+                BitConverter.ToInt16(buffer, 0)
             };
             return true;
         }
@@ -59,7 +59,7 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.AskAppVersion);
             if (buffer == null || buffer.Length != 4)
                 return 0;
-            return (int)buffer[3];
+            return buffer[3];
         }
 
         /// <summary>
@@ -73,12 +73,12 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.SendReset, writeBuffer);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
             {
                 this.comm.Close();
                 return new bool?(true);
             }
-            Log.ToConsole(LogMsgType.Error, "Failed for Reset To " + (object)bootState + "; at Norremex.CommunicationProcess.SendReset");
+            Log.ToConsole(LogMsgType.Error, "Failed for Reset To " + bootState + "; at Norremex.CommunicationProcess.SendReset");
             return new bool?(false);
         }
 
@@ -89,9 +89,9 @@ namespace Norremex.Communication
                 return false;
             Global.Informations.BLVersion = new int[3]
             {
-                (int) buffer[3],
-                (int) buffer[2],
-                (int) BitConverter.ToInt16(buffer, 0)
+                buffer[3],
+                buffer[2],
+                BitConverter.ToInt16(buffer, 0)
             };
             return true;
         }
@@ -101,17 +101,17 @@ namespace Norremex.Communication
             // The payload is the version byte followed by the key, giving key.Length + 1 bytes.
             byte[] payload = new byte[key.Length + 1];
             payload[0] = version;
-            Array.Copy((Array)key, 0, (Array)payload, 1, key.Length);
+            Array.Copy(key, 0, payload, 1, key.Length);
             byte[] buffer = this.comm.CMD(Command.CheckUpdateKey, payload);
             if (buffer == null)
                 return false;
             // A wrong reply length is only logged; an empty reply is a failure.
             if (buffer.Length != 1)
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + buffer.Length + " ; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
             if (buffer.Length == 0)
                 return false;
             // Here a reply of 0 means success, unlike the other commands, which expect 1.
-            if ((int)buffer[0] == 0)
+            if (buffer[0] == 0)
                 return true;
             Log.ToConsole(LogMsgType.Error, "Failed to set Binary Size; at Norremex.Meditate.MA1.CommunicationProcess.CheckUpdateKey");
             return false;
@@ -124,10 +124,10 @@ namespace Norremex.Communication
             if (buffer == null)
                 return false;
             if (buffer.Length != 1)
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
             if (buffer.Length == 0)
                 return false;
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return true;
             Log.ToConsole(LogMsgType.Error, "Failed to set Binary Size; at Norremex.GH57.CommunicationProcess.SetBinarySize");
             return false;
@@ -141,7 +141,7 @@ namespace Norremex.Communication
             if (buffer == null)
                 return -1;
             if (buffer.Length != 2)
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + buffer.Length + " ; at Norremex.GH57.CommunicationProcess.AskPacketSize");
             if (buffer.Length < 2)
                 return -1;
             return BitConverter.ToInt16(buffer, 0);
@@ -156,10 +156,10 @@ namespace Norremex.Communication
                 return false;
             if (buffer.Length != 1)
             {
-                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + (object)buffer.Length + " ; at Norremex.GH57.CommunicationProcess.SendBinary");
+                Log.ToConsole(LogMsgType.Error, "Return Data Length Failed : " + buffer.Length + " ; at Norremex.GH57.CommunicationProcess.SendBinary");
                 return false;
             }
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return true;
             Log.ToConsole(LogMsgType.Error, "Failed to send firmware birary data; at Norremex.GH57.CommunicationProcess.SendBinary");
             return false;
@@ -193,7 +193,7 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.SetPassword, writeBuffer);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return new bool?(true);
             Log.ToConsole(LogMsgType.Error, "Failed To SetPassword; at Norremex.CommunicationProcess.SetPassword");
             return new bool?(false);
@@ -207,9 +207,9 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.SetPassword, password);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return new bool?(true);
-            Log.ToConsole(LogMsgType.Error, "Failed To SetPassword : " + (object)password + "; at Norremex.CommunicationProcess.SetPassword");
+            Log.ToConsole(LogMsgType.Error, "Failed To SetPassword : " + password + "; at Norremex.CommunicationProcess.SetPassword");
             return new bool?(false);
         }
 
@@ -219,7 +219,7 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.CheckPassword, writeBuffer);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return new bool?(true);
             Log.ToConsole(LogMsgType.Error, "Failed To CheckPassword; at Norremex.CommunicationProcess.CheckPassword");
             return new bool?(false);
@@ -230,7 +230,7 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.SendBinding);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return new bool?(true);
             Log.ToConsole(LogMsgType.Error, "Failed To sendBinding ; at Norremex.CommunicationProcess.sendBinding");
             return new bool?(false);
@@ -241,7 +241,7 @@ namespace Norremex.Communication
             byte[] buffer = this.comm.CMD(Command.SendCustomFailSafe);
             if (buffer == null || buffer.Length != 1)
                 return new bool?();
-            if ((int)buffer[0] == 1)
+            if (buffer[0] == 1)
                 return new bool?(true);
             Log.ToConsole(LogMsgType.Error, "Failed To sendCustomFailSafe ; at Norremex.CommunicationProcess.sendCustomFailSafe");
             return new bool?(false);

@@ -89,7 +89,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(ComparedModeProperty, (int)value);
+                SetValue(ComparedModeProperty, value);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(OnSettedProperty, (bool)value);
+                SetValue(OnSettedProperty, value);
             }
         }
 
@@ -113,7 +113,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(SourceProperty, (string)value);
+                SetValue(SourceProperty, value);
             }
         }
 
@@ -126,7 +126,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(ValueProperty, (double)value);
+                SetValue(ValueProperty, value);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(MinSetValueProperty, (double)value);
+                SetValue(MinSetValueProperty, value);
             }
         }
 
@@ -150,7 +150,7 @@ namespace Norremex.Controls
             }
             set
             {
-                SetValue(MaxSetValueProperty, (double)value);
+                SetValue(MaxSetValueProperty, value);
             }
         }
 

@@ -93,7 +93,7 @@ namespace Norremex.GH57.Struct
                 this._FwVersion = value;
                 if (this.PropertyChanged == null)
                     return;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("FwVersion"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("FwVersion"));
             }
         }
 
@@ -108,7 +108,7 @@ namespace Norremex.GH57.Struct
                 this._BLVersion = value;
                 if (this.PropertyChanged == null)
                     return;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("BLVersion"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("BLVersion"));
             }
         }
 
@@ -134,94 +134,94 @@ namespace Norremex.GH57.Struct
         /// </summary>
         public Informations()
         {
-            this.paramData[0] = new Property((byte)0, (byte)0, 0.0f, 0.0f, 1f, 1f, 1f, 0.0f);
-            this.paramData[1] = new Property((byte)0, (byte)0, 40f, 120f, 80f, 60f, 1f, 20f);
-            this.paramData[2] = new Property((byte)0, (byte)1, 40f, 120f, 80f, 60f, 1f, 20f);
-            this.paramData[3] = new Property((byte)0, (byte)2, 40f, 120f, 80f, 100f, 1f, 20f);
-            this.paramData[4] = new Property((byte)0, (byte)3, 0.0f, 10f, 2f, 2f, 1f, 0.0f);
-            this.paramData[5] = new Property((byte)0, (byte)4, 0.0f, 50f, 10f, 10f, 0.5f, 0.0f);
-            this.paramData[6] = new Property((byte)0, (byte)5, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
-            this.paramData[7] = new Property((byte)0, (byte)6, -100f, 100f, 15f, 60f, 1f, 0.0f);
-            this.paramData[8] = new Property((byte)0, (byte)7, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
-            this.paramData[9] = new Property((byte)0, (byte)8, 0.0f, 100f, 45f, 45f, 1f, 0.0f);
-            this.paramData[10] = new Property((byte)0, (byte)9, 0.0f, 100f, 45f, 45f, 1f, 0.0f);
-            this.paramData[11] = new Property((byte)0, (byte)20, 40f, 120f, 100f, 70f, 1f, 20f);
-            this.paramData[12] = new Property((byte)0, (byte)21, 40f, 120f, 80f, 80f, 1f, 20f);
-            this.paramData[13] = new Property((byte)0, (byte)22, 0.0f, 10f, 5f, 5f, 1f, 0.0f);
-            this.paramData[14] = new Property((byte)0, (byte)23, 0.0f, 100f, 55f, 0.0f, 1f, 0.0f);
-            this.paramData[15] = new Property((byte)0, (byte)24, 50f, 120f, 80f, 80f, 1f, 0.0f);
-            this.paramData[16] = new Property((byte)0, (byte)25, 20f, 100f, 60f, 60f, 1f, 0.0f);
-            this.paramData[17] = new Property((byte)0, (byte)26, 0.0f, 100f, 50f, 50f, 1f, 0.0f);
-            this.paramData[18] = new Property((byte)0, (byte)27, 0.0f, 100f, 50f, 50f, 1f, 0.0f);
-            this.paramData[19] = new Property((byte)0, (byte)28, -100f, 100f, 50f, 50f, 1f, 0.0f);
-            this.paramData[20] = new Property((byte)0, (byte)29, 0.0f, 50f, 20f, 20f, 0.5f, 0.0f);
-            this.paramData[21] = new Property((byte)0, (byte)30, 0.0f, 20f, 9f, 9f, 0.2f, 0.0f);
-            this.paramData[22] = new Property((byte)0, (byte)31, -50f, 50f, 0.0f, 0.0f, 1f, 0.0f);
-            this.paramData[23] = new Property((byte)0, (byte)32, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
-            this.paramData[24] = new Property((byte)0, (byte)33, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
-            this.paramData[25] = new Property((byte)0, (byte)34, 0.0f, 100f, 30f, 30f, 1f, 0.0f);
-            this.paramData[26] = new Property((byte)0, (byte)35, 0.0f, 100f, 30f, 30f, 1f, 0.0f);
-            this.paramData[27] = new Property((byte)0, (byte)40, 0.0f, 100f, 30f, 30f, 1.25f, -25f);
-            this.paramData[28] = new Property((byte)0, (byte)41, 0.0f, 10f, 3f, 3f, 1f, 0.0f);
-            this.paramData[29] = new Property((byte)0, (byte)42, 0.0f, 1f, 1f, 1f, 1f, 0.0f);
-            this.paramData[30] = new Property((byte)0, (byte)43, 0.0f, 100f, 15f, 15f, 1f, 0.0f);
-            this.paramData[31] = new Property((byte)0, (byte)44, 0.0f, 100f, 15f, 15f, 1f, 0.0f);
-            this.setupData[0] = new Property((byte)0, (byte)0, 0.0f, 0.0f, 1f, 1f, 0.0f);
-            this.setupData[1] = new Property((byte)1, (byte)0, 0.0f, 1f, 0.0f, 1f, 0.0f);
-            this.setupData[7] = new Property((byte)2, (byte)0, 1f, 8f, 6f, 1f, 0.0f);
-            this.setupData[2] = new Property((byte)2, (byte)1, 1f, 8f, 1f, 1f, 0.0f);
-            this.setupData[3] = new Property((byte)2, (byte)2, 1f, 8f, 2f, 1f, 0.0f);
-            this.setupData[5] = new Property((byte)2, (byte)3, 1f, 8f, 4f, 1f, 0.0f);
-            this.setupData[4] = new Property((byte)2, (byte)4, 1f, 8f, 3f, 1f, 0.0f);
-            this.setupData[6] = new Property((byte)2, (byte)5, 1f, 8f, 5f, 1f, 0.0f);
-            this.setupData[8] = new Property((byte)2, (byte)6, 1f, 8f, 7f, 1f, 0.0f);
-            this.setupData[9] = new Property((byte)2, (byte)7, 1f, 8f, 8f, 1f, 0.0f);
-            this.setupData[37] = new Property((byte)2, (byte)8, 0.0f, 5f, 0.0f, 1f, 0.0f);
-            this.setupData[44] = new Property((byte)2, (byte)9, 1f, 2f, 1f, 1f, 0.0f);
-            this.setupData[10] = new Property((byte)4, (byte)0, 0.0f, 4f, 1f, 1f, 0.0f);
-            this.setupData[11] = new Property((byte)4, (byte)1, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[14] = new Property((byte)8, (byte)0, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[15] = new Property((byte)8, (byte)1, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[16] = new Property((byte)8, (byte)2, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[12] = new Property((byte)6, (byte)0, 0.0f, 4f, 0.0f, 1f, 0.0f);
-            this.setupData[13] = new Property((byte)8, (byte)3, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[17] = new Property((byte)9, (byte)0, -500f, 500f, 0.0f, 5f, 0.0f);
-            this.setupData[18] = new Property((byte)9, (byte)1, -500f, 500f, 0.0f, 5f, 0.0f);
-            this.setupData[19] = new Property((byte)9, (byte)2, -500f, 500f, 0.0f, 5f, 0.0f);
-            this.setupData[20] = new Property((byte)9, (byte)3, -1000f, 1000f, 0.0f, 10f, 0.0f);
-            this.setupData[21] = new Property((byte)9, (byte)4, -1000f, 1000f, 0.0f, 10f, 0.0f);
-            this.setupData[22] = new Property((byte)9, (byte)5, -1000f, 1000f, 0.0f, 10f, 0.0f);
-            this.setupData[24] = new Property((byte)11, (byte)0, 60f, 140f, 100f, 1f, 0.0f);
-            this.setupData[38] = new Property((byte)11, (byte)2, 0.5f, 1.5f, 1f, 0.01f, 0.0f);
-            this.setupData[39] = new Property((byte)11, (byte)3, 0.5f, 1.5f, 1f, -0.01f, 0.0f);
-            this.setupData[40] = new Property((byte)11, (byte)4, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
-            this.setupData[41] = new Property((byte)11, (byte)5, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
-            this.setupData[42] = new Property((byte)11, (byte)6, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
-            this.setupData[43] = new Property((byte)11, (byte)7, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
-            this.setupData[25] = new Property((byte)12, (byte)0, 0.5f, 1f, 1f, 1f, 0.0f);
-            this.setupData[26] = new Property((byte)12, (byte)1, -1f, 1f, 1f, 1f, 0.0f);
-            this.setupData[45] = new Property((byte)12, (byte)4, -50f, 50f, 0.0f, 1f, 0.0f);
-            this.setupData[27] = new Property((byte)12, (byte)2, 40f, 140f, 80f, 1f, 0.0f);
-            this.setupData[28] = new Property((byte)12, (byte)3, 40f, 140f, 80f, 1f, 0.0f);
-            this.setupData[29] = new Property((byte)13, (byte)0, 0.0f, 1f, 0.0f, 1f, 0.0f);
-            this.setupData[30] = new Property((byte)13, (byte)1, 2f, 30f, 10f, 1f, 0.0f);
-            this.setupData[31] = new Property((byte)13, (byte)2, -6000f, 6000f, -3300f, 35f, 0.0f);
-            this.setupData[32] = new Property((byte)13, (byte)3, -6000f, 6000f, 3300f, 35f, 0.0f);
+            this.paramData[0] = new Property(0, 0, 0.0f, 0.0f, 1f, 1f, 1f, 0.0f);
+            this.paramData[1] = new Property(0, 0, 40f, 120f, 80f, 60f, 1f, 20f);
+            this.paramData[2] = new Property(0, 1, 40f, 120f, 80f, 60f, 1f, 20f);
+            this.paramData[3] = new Property(0, 2, 40f, 120f, 80f, 100f, 1f, 20f);
+            this.paramData[4] = new Property(0, 3, 0.0f, 10f, 2f, 2f, 1f, 0.0f);
+            this.paramData[5] = new Property(0, 4, 0.0f, 50f, 10f, 10f, 0.5f, 0.0f);
+            this.paramData[6] = new Property(0, 5, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
+            this.paramData[7] = new Property(0, 6, -100f, 100f, 15f, 60f, 1f, 0.0f);
+            this.paramData[8] = new Property(0, 7, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
+            this.paramData[9] = new Property(0, 8, 0.0f, 100f, 45f, 45f, 1f, 0.0f);
+            this.paramData[10] = new Property(0, 9, 0.0f, 100f, 45f, 45f, 1f, 0.0f);
+            this.paramData[11] = new Property(0, 20, 40f, 120f, 100f, 70f, 1f, 20f);
+            this.paramData[12] = new Property(0, 21, 40f, 120f, 80f, 80f, 1f, 20f);
+            this.paramData[13] = new Property(0, 22, 0.0f, 10f, 5f, 5f, 1f, 0.0f);
+            this.paramData[14] = new Property(0, 23, 0.0f, 100f, 55f, 0.0f, 1f, 0.0f);
+            this.paramData[15] = new Property(0, 24, 50f, 120f, 80f, 80f, 1f, 0.0f);
+            this.paramData[16] = new Property(0, 25, 20f, 100f, 60f, 60f, 1f, 0.0f);
+            this.paramData[17] = new Property(0, 26, 0.0f, 100f, 50f, 50f, 1f, 0.0f);
+            this.paramData[18] = new Property(0, 27, 0.0f, 100f, 50f, 50f, 1f, 0.0f);
+            this.paramData[19] = new Property(0, 28, -100f, 100f, 50f, 50f, 1f, 0.0f);
+            this.paramData[20] = new Property(0, 29, 0.0f, 50f, 20f, 20f, 0.5f, 0.0f);
+            this.paramData[21] = new Property(0, 30, 0.0f, 20f, 9f, 9f, 0.2f, 0.0f);
+            this.paramData[22] = new Property(0, 31, -50f, 50f, 0.0f, 0.0f, 1f, 0.0f);
+            this.paramData[23] = new Property(0, 32, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
+            this.paramData[24] = new Property(0, 33, 0.0f, 1f, 0.0f, 0.0f, 1f, 0.0f);
+            this.paramData[25] = new Property(0, 34, 0.0f, 100f, 30f, 30f, 1f, 0.0f);
+            this.paramData[26] = new Property(0, 35, 0.0f, 100f, 30f, 30f, 1f, 0.0f);
+            this.paramData[27] = new Property(0, 40, 0.0f, 100f, 30f, 30f, 1.25f, -25f);
+            this.paramData[28] = new Property(0, 41, 0.0f, 10f, 3f, 3f, 1f, 0.0f);
+            this.paramData[29] = new Property(0, 42, 0.0f, 1f, 1f, 1f, 1f, 0.0f);
+            this.paramData[30] = new Property(0, 43, 0.0f, 100f, 15f, 15f, 1f, 0.0f);
+            this.paramData[31] = new Property(0, 44, 0.0f, 100f, 15f, 15f, 1f, 0.0f);
+            this.setupData[0] = new Property(0, 0, 0.0f, 0.0f, 1f, 1f, 0.0f);
+            this.setupData[1] = new Property(1, 0, 0.0f, 1f, 0.0f, 1f, 0.0f);
+            this.setupData[7] = new Property(2, 0, 1f, 8f, 6f, 1f, 0.0f);
+            this.setupData[2] = new Property(2, 1, 1f, 8f, 1f, 1f, 0.0f);
+            this.setupData[3] = new Property(2, 2, 1f, 8f, 2f, 1f, 0.0f);
+            this.setupData[5] = new Property(2, 3, 1f, 8f, 4f, 1f, 0.0f);
+            this.setupData[4] = new Property(2, 4, 1f, 8f, 3f, 1f, 0.0f);
+            this.setupData[6] = new Property(2, 5, 1f, 8f, 5f, 1f, 0.0f);
+            this.setupData[8] = new Property(2, 6, 1f, 8f, 7f, 1f, 0.0f);
+            this.setupData[9] = new Property(2, 7, 1f, 8f, 8f, 1f, 0.0f);
+            this.setupData[37] = new Property(2, 8, 0.0f, 5f, 0.0f, 1f, 0.0f);
+            this.setupData[44] = new Property(2, 9, 1f, 2f, 1f, 1f, 0.0f);
+            this.setupData[10] = new Property(4, 0, 0.0f, 4f, 1f, 1f, 0.0f);
+            this.setupData[11] = new Property(4, 1, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[14] = new Property(8, 0, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[15] = new Property(8, 1, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[16] = new Property(8, 2, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[12] = new Property(6, 0, 0.0f, 4f, 0.0f, 1f, 0.0f);
+            this.setupData[13] = new Property(8, 3, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[17] = new Property(9, 0, -500f, 500f, 0.0f, 5f, 0.0f);
+            this.setupData[18] = new Property(9, 1, -500f, 500f, 0.0f, 5f, 0.0f);
+            this.setupData[19] = new Property(9, 2, -500f, 500f, 0.0f, 5f, 0.0f);
+            this.setupData[20] = new Property(9, 3, -1000f, 1000f, 0.0f, 10f, 0.0f);
+            this.setupData[21] = new Property(9, 4, -1000f, 1000f, 0.0f, 10f, 0.0f);
+            this.setupData[22] = new Property(9, 5, -1000f, 1000f, 0.0f, 10f, 0.0f);
+            this.setupData[24] = new Property(11, 0, 60f, 140f, 100f, 1f, 0.0f);
+            this.setupData[38] = new Property(11, 2, 0.5f, 1.5f, 1f, 0.01f, 0.0f);
+            this.setupData[39] = new Property(11, 3, 0.5f, 1.5f, 1f, -0.01f, 0.0f);
+            this.setupData[40] = new Property(11, 4, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
+            this.setupData[41] = new Property(11, 5, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
+            this.setupData[42] = new Property(11, 6, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
+            this.setupData[43] = new Property(11, 7, -1.4285715f, 1.4285715f, 0.0f, 0.014285714f, 0.0f);
+            this.setupData[25] = new Property(12, 0, 0.5f, 1f, 1f, 1f, 0.0f);
+            this.setupData[26] = new Property(12, 1, -1f, 1f, 1f, 1f, 0.0f);
+            this.setupData[45] = new Property(12, 4, -50f, 50f, 0.0f, 1f, 0.0f);
+            this.setupData[27] = new Property(12, 2, 40f, 140f, 80f, 1f, 0.0f);
+            this.setupData[28] = new Property(12, 3, 40f, 140f, 80f, 1f, 0.0f);
+            this.setupData[29] = new Property(13, 0, 0.0f, 1f, 0.0f, 1f, 0.0f);
+            this.setupData[30] = new Property(13, 1, 2f, 30f, 10f, 1f, 0.0f);
+            this.setupData[31] = new Property(13, 2, -6000f, 6000f, -3300f, 35f, 0.0f);
+            this.setupData[32] = new Property(13, 3, -6000f, 6000f, 3300f, 35f, 0.0f);
             // Radios 0, 1 and 5 span 324..1724, which is UI -100..100. Radios 2-4, 6 and 7 span
             // 44..2004, which is UI -140..140. Radios 8-11 use zoom 1 and offset 0, so UI equals
             // raw. All radios default to 0.
-            this.radios[0] = new RadioProperty((ushort)324, (ushort)1724, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[1] = new RadioProperty((ushort)324, (ushort)1724, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[5] = new RadioProperty((ushort)324, (ushort)1724, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[2] = new RadioProperty((ushort)44, (ushort)2004, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[3] = new RadioProperty((ushort)44, (ushort)2004, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[4] = new RadioProperty((ushort)44, (ushort)2004, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[6] = new RadioProperty((ushort)44, (ushort)2004, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[7] = new RadioProperty((ushort)44, (ushort)2004, (ushort)0, (ushort)7, (ushort)1024);
-            this.radios[8] = new RadioProperty((ushort)0, (ushort)1, (ushort)0, (ushort)1, (ushort)0);
-            this.radios[9] = new RadioProperty((ushort)0, (ushort)1, (ushort)0, (ushort)1, (ushort)0);
-            this.radios[10] = new RadioProperty((ushort)0, (ushort)1, (ushort)0, (ushort)1, (ushort)0);
-            this.radios[11] = new RadioProperty((ushort)0, (ushort)1, (ushort)0, (ushort)1, (ushort)0);
+            this.radios[0] = new RadioProperty(324, 1724, 0, 7, 1024);
+            this.radios[1] = new RadioProperty(324, 1724, 0, 7, 1024);
+            this.radios[5] = new RadioProperty(324, 1724, 0, 7, 1024);
+            this.radios[2] = new RadioProperty(44, 2004, 0, 7, 1024);
+            this.radios[3] = new RadioProperty(44, 2004, 0, 7, 1024);
+            this.radios[4] = new RadioProperty(44, 2004, 0, 7, 1024);
+            this.radios[6] = new RadioProperty(44, 2004, 0, 7, 1024);
+            this.radios[7] = new RadioProperty(44, 2004, 0, 7, 1024);
+            this.radios[8] = new RadioProperty(0, 1, 0, 1, 0);
+            this.radios[9] = new RadioProperty(0, 1, 0, 1, 0);
+            this.radios[10] = new RadioProperty(0, 1, 0, 1, 0);
+            this.radios[11] = new RadioProperty(0, 1, 0, 1, 0);
             // This must run after setupData is built, because it reads the channel numbers from
             // it. If two functions share a channel number, the later line wins.
             this.radioMapping[(int)this.GetSetupDataValue(Setup.Ch_Number_Pit)] = Radio.Pit;
@@ -354,7 +354,7 @@ namespace Norremex.GH57.Struct
                 if (this.radios[index] != null)
                     this.radios[index].Value = values[index];
             }
-            Log.ToConsole(LogMsgType.Error, (object)values[0] + " " + (object)values[1] + " " + (object)values[2] + " " + (object)values[3] + " " + (object)values[4] + " " + (object)values[5] + " " + (object)values[6] + " " + (object)values[7]);
+            Log.ToConsole(LogMsgType.Error, values[0] + " " + values[1] + " " + values[2] + " " + values[3] + " " + values[4] + " " + values[5] + " " + values[6] + " " + values[7]);
             return true;
         }
 

@@ -110,7 +110,7 @@ namespace Norremex.GH57.Struct
             if (p == null)
                 return false;
 
-            return (Value.Equals(p.Value) == true);
+            return Value.Equals(p.Value);
         }
     }
 }

@@ -39,8 +39,8 @@ namespace Norremex.GH57.Struct
                 this.value = value;
                 if (this.PropertyChanged == null)
                     return;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("Value"));
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("UIValue"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("Value"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("UIValue"));
             }
         }
 
@@ -50,18 +50,18 @@ namespace Norremex.GH57.Struct
             {
                 // A raw 0 always shows as 0, whatever the offset. Integer division truncates
                 // toward zero, so a raw 1030 also shows as 0.
-                if ((int)this.value == 0)
+                if (this.value == 0)
                     return 0;
-                return ((int)this.value - (int)this.offset) / (int)this.zoom;
+                return (this.value - this.offset) / this.zoom;
             }
             set
             {
                 // This is the inverse of the getter: 100 becomes 100 * 7 + 1024 = 1724. The cast
                 // to ushort wraps results outside 0..65535, and only UIValue is notified.
-                this.value = (ushort)(value * (int)this.zoom + (int)this.offset);
+                this.value = (ushort)(value * this.zoom + this.offset);
                 if (this.PropertyChanged == null)
                     return;
-                this.PropertyChanged((object)this, new PropertyChangedEventArgs("UIValue"));
+                this.PropertyChanged(this, new PropertyChangedEventArgs("UIValue"));
             }
         }
 
@@ -69,9 +69,9 @@ namespace Norremex.GH57.Struct
         {
             get
             {
-                if (this.zoom >= (ushort)0)
-                    return ((int)this.maxValue - (int)this.offset) / (int)this.zoom;
-                return ((int)this.minValue - (int)this.offset) / (int)this.zoom;
+                if (this.zoom >= 0)
+                    return (this.maxValue - this.offset) / this.zoom;
+                return (this.minValue - this.offset) / this.zoom;
             }
         }
 
@@ -79,9 +79,9 @@ namespace Norremex.GH57.Struct
         {
             get
             {
-                if (this.zoom >= (ushort)0)
-                    return ((int)this.minValue - (int)this.offset) / (int)this.zoom;
-                return ((int)this.maxValue - (int)this.offset) / (int)this.zoom;
+                if (this.zoom >= 0)
+                    return (this.minValue - this.offset) / this.zoom;
+                return (this.maxValue - this.offset) / this.zoom;
             }
         }
 
