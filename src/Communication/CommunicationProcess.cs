@@ -72,14 +72,14 @@ namespace Norremex.Communication
             byte[] writeBuffer = new byte[1] { (byte)bootState };
             byte[] buffer = this.comm.CMD(Command.SendReset, writeBuffer);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
             {
                 this.comm.Close();
-                return new bool?(true);
+                return true;
             }
             Log.ToConsole(LogMsgType.Error, "Failed for Reset To " + bootState + "; at Norremex.CommunicationProcess.SendReset");
-            return new bool?(false);
+            return false;
         }
 
         public bool AskBLVersion()
@@ -192,11 +192,11 @@ namespace Norremex.Communication
             byte[] writeBuffer = BitConverter.GetBytes(password);
             byte[] buffer = this.comm.CMD(Command.SetPassword, writeBuffer);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
-                return new bool?(true);
+                return true;
             Log.ToConsole(LogMsgType.Error, "Failed To SetPassword; at Norremex.CommunicationProcess.SetPassword");
-            return new bool?(false);
+            return false;
         }
 
         /// <summary>
@@ -206,11 +206,11 @@ namespace Norremex.Communication
         {
             byte[] buffer = this.comm.CMD(Command.SetPassword, password);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
-                return new bool?(true);
+                return true;
             Log.ToConsole(LogMsgType.Error, "Failed To SetPassword : " + password + "; at Norremex.CommunicationProcess.SetPassword");
-            return new bool?(false);
+            return false;
         }
 
         public bool? CheckPassword(int password)
@@ -218,33 +218,33 @@ namespace Norremex.Communication
             byte[] writeBuffer = BitConverter.GetBytes(password);
             byte[] buffer = this.comm.CMD(Command.CheckPassword, writeBuffer);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
-                return new bool?(true);
+                return true;
             Log.ToConsole(LogMsgType.Error, "Failed To CheckPassword; at Norremex.CommunicationProcess.CheckPassword");
-            return new bool?(false);
+            return false;
         }
 
         public bool? sendBinding()
         {
             byte[] buffer = this.comm.CMD(Command.SendBinding);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
-                return new bool?(true);
+                return true;
             Log.ToConsole(LogMsgType.Error, "Failed To sendBinding ; at Norremex.CommunicationProcess.sendBinding");
-            return new bool?(false);
+            return false;
         }
 
         public bool? sendCustomFailSafe()
         {
             byte[] buffer = this.comm.CMD(Command.SendCustomFailSafe);
             if (buffer == null || buffer.Length != 1)
-                return new bool?();
+                return null;
             if (buffer[0] == 1)
-                return new bool?(true);
+                return true;
             Log.ToConsole(LogMsgType.Error, "Failed To sendCustomFailSafe ; at Norremex.CommunicationProcess.sendCustomFailSafe");
-            return new bool?(false);
+            return false;
         }
 
         public delegate void DelegateDefine();
